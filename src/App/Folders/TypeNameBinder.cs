@@ -1,0 +1,17 @@
+using System;
+using System.Reflection;
+using System.Runtime.Serialization;
+
+namespace App.Folders
+{
+    internal sealed class TypeNameBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type result = null;
+            string fullName = Assembly.GetExecutingAssembly().FullName;
+            result = Type.GetType(string.Format("{0}, {1}", typeName, fullName));
+            return result;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Resources;
+
+namespace Resources2
+{
+    internal sealed class Fnv1aHasher
+    {
+        internal static uint ComputeHash(string s)
+        {
+            uint num = default(uint);
+            // Null returns 0.
+            if (s != null)
+            {
+                num = 2166136261u;
+                for (int i = 0; i < s.Length; i++)
+                {
+                    // Hashes whole UTF-16 chars, not bytes; the multiplication wraps modulo 2^32.
+                    num = ((uint)s[i] ^ num) * 16777619;
+                }
+            }
+            return num;
+        }
+    }
+}
