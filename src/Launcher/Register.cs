@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using App.Folders;
-using ns5;
+using Resources2;
 
 namespace Launcher
 {
@@ -75,6 +75,13 @@ namespace Launcher
 
 		private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
 		{
+			try
+			{
+				Program.IsActivated = new SecureFolder.CaltaLixServer.CaltaLixServices().ActivateSF(userName, registrationCode);
+			}
+			catch
+			{
+			}
 		}
 
 		private void Register_Load(object sender, EventArgs e)

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using App.Folders;
 using Launcher;
-using ns5;
+using Resources2;
 
 namespace ns2
 {

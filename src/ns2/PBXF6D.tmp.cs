@@ -640,7 +640,7 @@ void InitializeComponent()
 			// 
 			// lblBrowse
 			// 
-			this.lblBrowse.Image = global::ns5.ImageResources.BrowseFolder;
+			this.lblBrowse.Image = global::Resources2.ImageResources.BrowseFolder;
 			this.lblBrowse.Location = new System.Drawing.Point(280, 22);
 			this.lblBrowse.Name = "lblBrowse";
 			this.lblBrowse.Size = new System.Drawing.Size(22, 16);

@@ -8,7 +8,7 @@ using System.Security.AccessControl;
 using System.Windows.Forms;
 using App.Folders;
 using Launcher;
-using ns5;
+using Resources2;
 
 namespace ns2
 {

@@ -36,7 +36,7 @@ namespace ns2 {
             button1.Enabled = true;
             // A green check on the status label marks the job as done; the label itself is shown
             // again just above.
-            this.SSProgress.Image = (Image)ns5.ImageResources.CheckGreen;
+            this.SSProgress.Image = (Image)Resources2.ImageResources.CheckGreen;
             this.pnlProcessing.Visible = false;
             // Runs after the blanket re-enable, so method_5 has the final say on control state.
             this.method_5();

@@ -511,7 +511,7 @@ namespace App.Folders
 				Mode = CipherMode.CBC,
 				Padding = PaddingMode.Zeros
 			};
-			ICryptoTransform encryptor = rijndaelManaged.CreateEncryptor(new Rfc2898DeriveBytes("", Encoding.ASCII.GetBytes("")).GetBytes(32), Encoding.ASCII.GetBytes("@1N5c8Dge5F6g7H8"));
+			ICryptoTransform encryptor = rijndaelManaged.CreateEncryptor(new Rfc2898DeriveBytes("", Encoding.ASCII.GetBytes("@1N5c8Dge5F6g7H8")).GetBytes(32), Encoding.ASCII.GetBytes("@1N5c8Dge5F6g7H8"));
 			byte[] result;
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
@@ -534,7 +534,7 @@ namespace App.Folders
 			{
 				Mode = CipherMode.CBC,
 				Padding = PaddingMode.None
-			}.CreateDecryptor(new Rfc2898DeriveBytes("", Encoding.ASCII.GetBytes("")).GetBytes(32), Encoding.ASCII.GetBytes("@1N5c8Dge5F6g7H8"));
+			}.CreateDecryptor(new Rfc2898DeriveBytes("", Encoding.ASCII.GetBytes("@1N5c8Dge5F6g7H8")).GetBytes(32), Encoding.ASCII.GetBytes("@1N5c8Dge5F6g7H8"));
 			MemoryStream stream = new MemoryStream(array);
 			CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read);
 			byte[] array2 = new byte[array.Length];
