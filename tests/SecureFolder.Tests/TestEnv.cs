@@ -24,7 +24,11 @@ namespace SecureFolder.Tests
 	{
 		internal static readonly string Root = FindRoot();
 
-		internal static readonly string Work = Path.Combine(Path.GetDirectoryName(typeof(TestEnv).Assembly.Location), "work");
+		/// <summary>
+		/// All lower-case and outside TMPDIR: the program lower-cases folder paths, and Mono's
+		/// file system is case-sensitive.
+		/// </summary>
+		internal static readonly string Work = "/tmp/securefolder-tests";
 
 		internal static string StubLog
 		{
@@ -73,6 +77,48 @@ namespace SecureFolder.Tests
 			Program.OrderURL = "http://www.vendor.example/purchase-securefolder.aspx";
 			// Nothing listens there: no test reaches the vendor's host.
 			SecureFolder.Properties.Settings.Default["SecFol_CaltaLixServer_CaltaLixServices"] = "http://127.0.0.1:9/Services.asmx";
+		}
+
+		/// <summary>
+		/// The main window in mode 2, logged in with the password "pw".
+		/// </summary>
+		internal static ns2.SecureFolder OpenLoggedIn()
+		{
+			SetPassword("pw");
+			ns2.SecureFolder form = new ns2.SecureFolder(2);
+			form.Show();
+			Application.DoEvents();
+			Field<TextBox>(form, "txtPassword").Text = "pw";
+			Click(form, "btnLogin");
+			return form;
+		}
+
+		/// <summary>
+		/// Answers the Modes dialog with the given mask.
+		/// </summary>
+		internal static Dialogs ChooseMode(this Dialogs dialogs, int mode)
+		{
+			return dialogs.On("Modes", form =>
+			{
+				Field<CheckBox>(form, "chkLock").Checked = (mode & 1) != 0;
+				Field<CheckBox>(form, "chkHide").Checked = (mode & 2) != 0;
+				Field<CheckBox>(form, "chkEncrypt").Checked = (mode & 4) != 0;
+				Click(form, mode == 0 ? "btnCancel" : "btnSecure");
+			});
+		}
+
+		internal static void CheckAll(ns2.SecureFolder form)
+		{
+			foreach (ListViewItem item in Field<ListView>(form, "FolderListView").Items)
+			{
+				item.Checked = true;
+			}
+		}
+
+		internal static void WaitForJob(ns2.SecureFolder form)
+		{
+			System.ComponentModel.BackgroundWorker worker = Field<System.ComponentModel.BackgroundWorker>(form, "decryptWorker");
+			WaitFor(() => !worker.IsBusy && !Field<Panel>(form, "pnlProcessing").Visible);
 		}
 
 		internal static void SetPassword(string password)
