@@ -110,7 +110,7 @@ namespace Launcher
 						Program.TrialDays = Convert.ToInt32(DateTime.Today.Subtract(DateTime.Parse(FolderUtils.DecryptText(Registry.CurrentUser.CreateSubKey(text).GetValue("LastRun", FolderUtils.EncryptText(DateTime.Today.ToShortDateString())).ToString()))).TotalDays);
 						if (Program.TrialDays > 21)
 						{
-							Registry.CurrentUser.CreateSubKey(text).SetValue("Expired", 1, RegistryValueKind.String);
+							Registry.CurrentUser.CreateSubKey(text).SetValue("Expired", "1", RegistryValueKind.String);
 							Program.IsExpired = true;
 						}
 					}

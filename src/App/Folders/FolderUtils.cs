@@ -45,7 +45,7 @@ namespace App.Folders
             {
                 CaltaLixServices caltaLixServices = new CaltaLixServices();
                 ProductDetails productDetails = caltaLixServices.UpdateCheck(1);
-                Program.RegKey.SetValue("LastUpdateCheck", DateTime.Today.Day, RegistryValueKind.String);
+                Program.RegKey.SetValue("LastUpdateCheck", DateTime.Today.Day.ToString(), RegistryValueKind.String);
                 if (Convert.ToInt32(productDetails.VersionID) > Convert.ToInt32(Application.ProductVersion.Replace(".", "")) && MessageBox.Show(string.Concat(new string[]
 				{
 					"New version of Secure Folder ",
