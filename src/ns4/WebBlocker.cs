@@ -58,14 +58,35 @@ namespace ns4
 			return null;
 		}
 
+		/// <summary>
+		/// The hosts file's text, empty while it does not exist. (Under Mono, File.Exists misses a
+		/// relative path with backslashes that opening it finds.)
+		/// </summary>
+		private static string ReadHostsFile()
+		{
+			try
+			{
+				return File.ReadAllText(HostsFile);
+			}
+			catch (FileNotFoundException)
+			{
+				return string.Empty;
+			}
+			catch (DirectoryNotFoundException)
+			{
+				return string.Empty;
+			}
+		}
+
+		private static string[] ReadHostsLines()
+		{
+			return ReadHostsFile().Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
+		}
+
 		private void LoadBlockedWebsites()
 		{
 			WebBlockerList.Items.Clear();
-			if (!File.Exists(HostsFile))
-			{
-				return;
-			}
-			foreach (string line in File.ReadAllLines(HostsFile))
+			foreach (string line in ReadHostsLines())
 			{
 				string site = GetBlockedSite(line);
 				if (site != null && !WebBlockerList.Items.Contains(site))
@@ -98,7 +119,7 @@ namespace ns4
 				MessageBox.Show("Website \"" + site + "\" is already blocked.", Program.ApplicationVersion, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
-			string text = File.Exists(HostsFile) ? File.ReadAllText(HostsFile) : string.Empty;
+			string text = ReadHostsFile();
 			if (text.Length > 0 && !text.EndsWith("\n"))
 			{
 				text = Environment.NewLine;
@@ -119,18 +140,18 @@ namespace ns4
 			{
 				sites.Add(checkedItem.ToString());
 			}
-			if (sites.Count > 0 && File.Exists(HostsFile))
+			if (sites.Count > 0)
 			{
 				// Every line that blocks no checked site stays as it was.
 				List<string> lines = new List<string>();
-				foreach (string line in File.ReadAllLines(HostsFile))
+				foreach (string line in ReadHostsLines())
 				{
 					if (!sites.Contains(GetBlockedSite(line) ?? string.Empty))
 					{
 						lines.Add(line);
 					}
 				}
-				File.WriteAllLines(HostsFile, lines.ToArray());
+				File.WriteAllText(HostsFile, string.Join(Environment.NewLine, lines.ToArray()));
 			}
 			LoadBlockedWebsites();
 		}

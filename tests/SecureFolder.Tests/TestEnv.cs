@@ -164,6 +164,11 @@ namespace SecureFolder.Tests
 			owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
 		}
 
+		internal static void Invoke(object owner, string name, params object[] args)
+		{
+			owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, args.Length == 0 ? null : args);
+		}
+
 		internal static void Click(object owner, string name)
 		{
 			object control = Field<object>(owner, name);
