@@ -57,7 +57,7 @@ namespace ns2
 				break;
 			case 3:
 			case 4:
-				this.ClientSize = new System.Drawing.Size(354, 124);
+				this.ClientSize = new System.Drawing.Size(this.btnSHOk.Right + 12, this.btnSHOk.Bottom + 12);
 				this.menuStrip1.Visible = false;
 				this.statusStrip1.Visible = false;
 				this.pnlShell.Visible = true;
@@ -204,7 +204,10 @@ namespace ns2
 				item.Checked = checkedPaths.Contains(path);
 			}
 			this.FolderListView.EndUpdate();
-			this.method_5();
+			if (!this.pnlTools.Visible)
+			{
+				this.method_5();
+			}
 		}
 
 		internal static string DescribeMode(int folderMode)
