@@ -105,12 +105,17 @@ namespace SecureFolder.Tests
 					Assert.Contains("Invalid username or registration code!", dialogs.AllMessages);
 				}
 				using (new ServiceStandIn("8100", "8.1.0.0"))
-				using (new Dialogs())
+				using (Dialogs dialogs = new Dialogs())
 				{
 					TestEnv.Field<TextBox>(form, "txtUser").Text = "user@example.com";
 					TestEnv.Field<TextBox>(form, "txtRegCode").Text = "ANY-CODE-1234";
 					TestEnv.Click(form, "btnVerify");
 					TestEnv.WaitFor(() => TestEnv.Field<Button>(form, "btnVerify").Enabled);
+					// The form says so only where a network is up, as its own code checks.
+					if (new Microsoft.VisualBasic.Devices.Network().IsAvailable)
+					{
+						Assert.Contains("Invalid username or registration code!", dialogs.AllMessages);
+					}
 				}
 				Assert.False(Program.IsActivated);
 				Assert.False(form.IsDisposed);
