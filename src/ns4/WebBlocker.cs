@@ -120,15 +120,9 @@ namespace ns4
 				return;
 			}
 			string text = ReadHostsFile();
-			if (text.Length > 0 && !text.EndsWith("\n"))
-			{
-				text = Environment.NewLine;
-			}
-			else
-			{
-				text = string.Empty;
-			}
-			File.AppendAllText(HostsFile, text + "127.0.0.1 " + site + Environment.NewLine);
+			// A last line without its line break gets one before the new line.
+			string separator = text.Length > 0 && !text.EndsWith("\n") ? Environment.NewLine : string.Empty;
+			File.AppendAllText(HostsFile, separator + "127.0.0.1 " + site + Environment.NewLine);
 			txtSite.Clear();
 			LoadBlockedWebsites();
 		}
