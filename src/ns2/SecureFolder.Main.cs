@@ -371,7 +371,7 @@ namespace ns2
 			this.FolderListView.Visible = false;
 			this.pnlTools.Visible = false;
 			this.btnStop.Visible = this.mode != 3 && this.mode != 4;
-			this.btnSHStop.Visible = !this.btnStop.Visible;
+			this.btnSHStop.Visible = this.mode == 3 || this.mode == 4;
 			this.pnlProcessing.Visible = true;
 			this.lblProgressText.Text = text;
 			this.reloadTimer.Stop();

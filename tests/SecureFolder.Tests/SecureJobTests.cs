@@ -95,7 +95,9 @@ namespace SecureFolder.Tests
 				{
 					TestEnv.Click(form, "btnSecure");
 				}
+				Assert.False(TestEnv.Field<Button>(form, "btnSHStop").Visible);
 				TestEnv.Click(form, "btnStop");
+				Assert.False(TestEnv.Field<Button>(form, "btnStop").Visible);
 				TestEnv.WaitForJob(form);
 				List<string> untouched = folders.Where(f => ((SecuredFolder)Program.FolderList[f]).Mode == 0).ToList();
 				Assert.NotEmpty(untouched);

@@ -61,6 +61,8 @@ namespace SecureFolder.Tests
 				Directory.Delete(Work, true);
 			}
 			Directory.CreateDirectory(Work);
+			// A test that moved into a folder under Work would leave the next one in a deleted folder.
+			Directory.SetCurrentDirectory(Work);
 			Program.SecureKey = "Software\\CaltaLix\\Secure Folder Tests";
 			Registry.CurrentUser.DeleteSubKeyTree(Program.SecureKey, false);
 			Program.RegKey = Registry.CurrentUser.CreateSubKey(Program.SecureKey);

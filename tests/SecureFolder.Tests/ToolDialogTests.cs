@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using App.Folders;
 using Launcher;
 using Microsoft.Win32;
 using Xunit;
@@ -49,6 +51,74 @@ namespace SecureFolder.Tests
 				Assert.Equal(new[] { "# hosts of this machine", "::1 localhost", "127.0.0.1 video.example" }, File.ReadAllLines(ns4.WebBlocker.HostsFile));
 				Program.IsExpired = true;
 				Assert.False(TestEnv.Field<Button>(Open(new ns4.WebBlocker()), "btnBlock").Enabled);
+			});
+		}
+
+		[Fact]
+		public void AppBlocker_AddsDisallowRunValuesAndRemovesOnlyTheChecked()
+		{
+			const string policy = "Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer";
+			string[] programs = { Path.Combine(TestEnv.Work, "games.exe"), Path.Combine(TestEnv.Work, "chat.exe") };
+			RegistryKey policyBefore = Registry.CurrentUser.OpenSubKey(policy);
+			object flagBefore = policyBefore == null ? null : policyBefore.GetValue("DisallowRun");
+			bool listExisted = Registry.CurrentUser.OpenSubKey(policy + "\\DisallowRun") != null;
+			Ui.Run(() =>
+			{
+				try
+				{
+					AppBlocker form = Open(new AppBlocker());
+					foreach (string program in programs)
+					{
+						File.WriteAllText(program, "program");
+						// Types the name into the file dialog and presses Open, as a user would.
+						using (new Dialogs().On("DialogForm", dialog =>
+						{
+							FileDialog files = TestEnv.Field<OpenFileDialog>(form, "openFileDialog");
+							((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(files)).Text = program;
+							((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(files)).PerformClick();
+						}))
+						{
+							TestEnv.Click(form, "btnBlock");
+						}
+					}
+					Assert.Equal(1, Registry.CurrentUser.OpenSubKey(policy).GetValue("DisallowRun"));
+					RegistryKey list = Registry.CurrentUser.OpenSubKey(policy + "\\DisallowRun");
+					Assert.Equal("games.exe", list.GetValue(programs[0]));
+					Assert.Equal("chat.exe", list.GetValue(programs[1]));
+					CheckedListBox items = TestEnv.Field<CheckedListBox>(form, "AppBlockerList");
+					items.SetItemChecked(items.Items.IndexOf(programs[0]), true);
+					TestEnv.Click(form, "btnUnBlock");
+					list = Registry.CurrentUser.OpenSubKey(policy + "\\DisallowRun");
+					Assert.Null(list.GetValue(programs[0]));
+					Assert.Equal("chat.exe", list.GetValue(programs[1]));
+				}
+				finally
+				{
+					RegistryKey key = Registry.CurrentUser.CreateSubKey(policy);
+					foreach (string program in programs)
+					{
+						key.CreateSubKey("DisallowRun").DeleteValue(program, false);
+					}
+					if (policyBefore == null)
+					{
+						Registry.CurrentUser.DeleteSubKeyTree(policy, false);
+					}
+					else
+					{
+						if (!listExisted)
+						{
+							key.DeleteSubKeyTree("DisallowRun", false);
+						}
+						if (flagBefore == null)
+						{
+							key.DeleteValue("DisallowRun", false);
+						}
+						else
+						{
+							key.SetValue("DisallowRun", flagBefore, RegistryValueKind.DWord);
+						}
+					}
+				}
 			});
 		}
 
