@@ -136,6 +136,7 @@ namespace Launcher
 					registryKey.SetValue("URLInfoAbout", "http://www.vendor.example/securefolder.aspx", RegistryValueKind.String);
 					registryKey.SetValue("URLUpdateInfo", "http://www.vendor.example/securefolder.aspx", RegistryValueKind.String);
 					registryKey.SetValue("UninstallString", Application.ExecutablePath + " /Uninstall", RegistryValueKind.String);
+					registryKey.Close();
 				}
 
 				if (args.Length == 0)

@@ -57,6 +57,8 @@ namespace ns2
 				case 6: chkEncrypt.Checked = true; chkHide.Checked = true; chkLock.Checked = false; break;
 				case 7: chkLock.Checked = true; chkHide.Checked = true; chkEncrypt.Checked = true; break;
 			}
+			// A disabled lock box (not NTFS) stays clear, so the saved mask cannot choose lock.
+			chkLock.Checked = chkLock.Checked && chkLock.Enabled;
 		}
 
 		private void btnCancel_Click(object sender, EventArgs e)

@@ -278,7 +278,10 @@ LoadDrives();
         	{
         		selectedIconPath = openIconDialog.FileName;
         		// The preview only; nothing is written to the registry until Apply is pressed.
-        		picIcon.Image = new System.Drawing.Icon(selectedIconPath).ToBitmap();
+        		using (System.Drawing.Icon icon = new System.Drawing.Icon(selectedIconPath))
+        		{
+        			picIcon.Image = icon.ToBitmap();
+        		}
         	}
         }
         
@@ -346,10 +349,17 @@ LoadDrives();
                 // CreateSubKey creates the DefaultIcon key if it does not exist, even though this
                 // only reads from it. A missing default value reads as an empty string.
                 string str = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\DriveIcons\\" + cmbDriveIcon.SelectedItem.ToString() + "\\DefaultIcon").GetValue("", string.Empty).ToString();
-                // When no usable icon file is found, the previous preview image stays in place.
+                // When no usable icon file is found, the preview is cleared.
                 if (System.IO.File.Exists(str))
                 {
-                    picIcon.Image = new System.Drawing.Icon(str).ToBitmap();
+                    using (System.Drawing.Icon icon = new System.Drawing.Icon(str))
+                    {
+                        picIcon.Image = icon.ToBitmap();
+                    }
+                }
+                else
+                {
+                    picIcon.Image = null;
                 }
             }
             catch

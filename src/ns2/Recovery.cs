@@ -64,15 +64,17 @@ namespace ns2
 			{
 				try
 				{
-					Process process = new Process();
-					ProcessStartInfo startInfo = new ProcessStartInfo("CACLS", "\"" + DirectoryToUnlock + "\" /E /R EVERYONE");
-					startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-					startInfo.UseShellExecute = true;
-					process.StartInfo = startInfo;
-					process.Start();
-					// Waits so the rule is gone before the caller resets attributes and lists
-					// subfolders.
-					process.WaitForExit();
+					using (Process process = new Process())
+					{
+						ProcessStartInfo startInfo = new ProcessStartInfo("CACLS", "\"" + DirectoryToUnlock + "\" /E /R EVERYONE");
+						startInfo.WindowStyle = ProcessWindowStyle.Hidden;
+						startInfo.UseShellExecute = true;
+						process.StartInfo = startInfo;
+						process.Start();
+						// Waits so the rule is gone before the caller resets attributes and lists
+						// subfolders.
+						process.WaitForExit();
+					}
 				}
 				catch (Exception ex)
 				{
@@ -151,8 +153,15 @@ namespace ns2
 		private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			// RunWorkerCompleted runs on the UI thread, so controls may be changed here.
-			label9.Image = ImageResources.CheckGreen;
 			btnRecoveryUnlock.Enabled = true;
+			if (e.Error != null)
+			{
+				// The folder is not recovered: no check mark, no Explorer, the dialog stays open.
+				label9.Visible = false;
+				MessageBox.Show(e.Error.Message, Program.ApplicationVersion, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			label9.Image = ImageResources.CheckGreen;
 			// The 2500 ms delay keeps the check mark visible before Explorer opens and the dialog
 			// closes.
 			openTimer.Start();

@@ -509,6 +509,14 @@ namespace ns2
 		/// </summary>
 		private void decryptWorker_JobCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (e.Error != null)
+			{
+				// The job stopped at a file it could not change: nothing after it is done, nor
+				// is the uninstall finished.
+				this.isDecrypting = false;
+				this.pendingQueue.Clear();
+				MessageBox.Show(e.Error.Message, Program.ApplicationVersion, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
 			if (this.isDecrypting)
 			{
 				this.isDecrypting = false;

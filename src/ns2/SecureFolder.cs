@@ -34,9 +34,9 @@ namespace ns2 {
             menuStrip1.Enabled = true;
             tsStatusLabel1.Visible = true;
             button1.Enabled = true;
-            // A green check on the status label marks the job as done; the label itself is shown
-            // again just above.
-            this.SSProgress.Image = (Image)Resources2.ImageResources.CheckGreen;
+            // A green check on the status label marks the job as done, the error mark a job that
+            // ended with an exception; the label itself is shown again just above.
+            this.SSProgress.Image = (Image)(e.Error == null ? Resources2.ImageResources.CheckGreen : Resources2.ImageResources.PassError);
             this.pnlProcessing.Visible = false;
             // Runs after the blanket re-enable, so method_5 has the final say on control state.
             this.method_5();

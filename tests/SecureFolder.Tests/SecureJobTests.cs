@@ -24,6 +24,18 @@ namespace SecureFolder.Tests
 				ns2.SecureFolder form = TestEnv.OpenLoggedIn();
 				form.AddFolder(folder);
 				TestEnv.CheckAll(form);
+				// A file in use stops the job with its error; the folder is not recorded as encrypted.
+				using (new FileStream(Path.Combine(folder, "a.txt"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+				using (Dialogs dialogs = new Dialogs().ChooseMode(4))
+				{
+					TestEnv.Click(form, "btnSecure");
+					TestEnv.WaitForJob(form);
+					TestEnv.WaitFor(() => dialogs.Messages.Count > 0);
+					Assert.Contains("a.txt", dialogs.AllMessages);
+				}
+				Assert.Equal(0, ((SecuredFolder)Program.FolderList[folder]).Mode);
+				Assert.False(File.Exists(Path.Combine(folder, "a.txt.xxx")));
+				TestEnv.CheckAll(form);
 				using (new Dialogs().ChooseMode(4))
 				{
 					TestEnv.Click(form, "btnSecure");
@@ -36,6 +48,16 @@ namespace SecureFolder.Tests
 				FolderUtils.LoadFolderList();
 				Assert.Equal(4, ((SecuredFolder)Program.FolderList[folder]).Mode);
 				Assert.Equal("Encrypted", TestEnv.Field<ListView>(form, "FolderListView").Items[0].SubItems[1].Text);
+				// A new file under the name of an encrypted one does not overwrite its encrypted copy.
+				File.WriteAllText(Path.Combine(folder, "a.txt"), "a newer a");
+				TestEnv.CheckAll(form);
+				using (Dialogs dialogs = new Dialogs().ChooseMode(4))
+				{
+					TestEnv.Click(form, "btnSecure");
+					TestEnv.WaitForJob(form);
+					TestEnv.WaitFor(() => dialogs.Messages.Count > 0);
+				}
+				File.Delete(Path.Combine(folder, "a.txt"));
 
 				TestEnv.CheckAll(form);
 				TestEnv.Click(form, "btnInsecure");
@@ -62,6 +84,14 @@ namespace SecureFolder.Tests
 				}
 				Assert.False(TestEnv.Field<System.ComponentModel.BackgroundWorker>(form, "decryptWorker").IsBusy);
 				Assert.Equal(0, ((SecuredFolder)Program.FolderList[folder]).Mode);
+				// The saved lock and hide, unchanged: the lock box is off here (not NTFS).
+				using (new Dialogs().On("Modes", modes => TestEnv.Click(modes, "btnSecure")))
+				{
+					TestEnv.Click(form, "btnSecure");
+					TestEnv.WaitForJob(form);
+				}
+				Assert.Equal(2, ((SecuredFolder)Program.FolderList[folder]).Mode);
+				TestEnv.CheckAll(form);
 				using (new Dialogs().ChooseMode(3))
 				{
 					TestEnv.Click(form, "btnSecure");
@@ -132,7 +162,7 @@ namespace SecureFolder.Tests
 				FolderUtils.EncryptFile(plain, plain + ".xxx", "right key");
 				Assert.False(File.Exists(plain));
 				Assert.Throws<CryptographicException>(() => FileCipher.smethod_4("wrong key", plain + ".xxx", plain));
-				FolderUtils.DecryptFile(plain + ".xxx", plain, "wrong key");
+				Assert.Throws<CryptographicException>(() => FolderUtils.DecryptFile(plain + ".xxx", plain, "wrong key"));
 				Assert.True(File.Exists(plain + ".xxx"));
 				Assert.False(File.Exists(plain));
 				FolderUtils.DecryptFile(plain + ".xxx", plain, "right key");

@@ -94,9 +94,22 @@ namespace SecureFolder.Tests
 				form.Show();
 				Application.DoEvents();
 				TestEnv.Field<TextBox>(form, "txtPassword").Text = "pw";
+				// A file in use stops the uninstall with its error: the folder and registration stay.
+				using (new FileStream(Path.Combine(folder, "a.txt.xxx"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
 				using (Dialogs dialogs = new Dialogs { Answer = DialogResult.Yes })
 				{
 					TestEnv.Click(form, "btnLogin");
+					TestEnv.WaitForJob(form);
+					TestEnv.WaitFor(() => dialogs.Messages.Count > 1);
+					Assert.Contains("a.txt.xxx", dialogs.AllMessages);
+					Assert.DoesNotContain("uninstalled", dialogs.AllMessages);
+				}
+				Assert.False(form.IsDisposed);
+				Assert.Equal(4, ((SecuredFolder)Program.FolderList[folder]).Mode);
+				Assert.NotNull(Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\SecureFolder"));
+				using (Dialogs dialogs = new Dialogs { Answer = DialogResult.Yes })
+				{
+					TestEnv.Click(form, "TSSUninstall");
 					TestEnv.WaitFor(() => form.IsDisposed);
 					Assert.Contains("uninstalled", dialogs.AllMessages);
 				}

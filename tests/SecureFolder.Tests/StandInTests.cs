@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using Launcher;
@@ -55,6 +56,23 @@ namespace SecureFolder.Tests
 				ns2.Recovery form = new ns2.Recovery();
 				form.Show();
 				TestEnv.SetField(form, "selectedFolderPath", folder);
+				// A desktop.ini that cannot be deleted ends the work with its error: no Explorer.
+				Process.Start("chattr", "+i " + Path.Combine(folder, "desktop.ini")).WaitForExit();
+				try
+				{
+					using (Dialogs dialogs = new Dialogs())
+					{
+						TestEnv.Click(form, "btnRecoveryUnlock");
+						TestEnv.WaitFor(() => dialogs.Messages.Count > 0, 10000);
+						Assert.Contains("desktop.ini", dialogs.AllMessages);
+					}
+				}
+				finally
+				{
+					Process.Start("chattr", "-i " + Path.Combine(folder, "desktop.ini")).WaitForExit();
+				}
+				Assert.False(form.IsDisposed);
+				Assert.DoesNotContain("Explorer", TestEnv.ReadStubLog());
 				using (Dialogs dialogs = new Dialogs())
 				{
 					TestEnv.Click(form, "btnRecoveryUnlock");

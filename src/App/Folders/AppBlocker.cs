@@ -40,10 +40,16 @@ namespace App.Folders
 			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
 				// The DisallowRun flag must be 1 for the list below to be enforced.
-				Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer").SetValue("DisallowRun", 1, RegistryValueKind.DWord);
+				using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer"))
+				{
+					registryKey.SetValue("DisallowRun", 1, RegistryValueKind.DWord);
+				}
 				// The value name is the lowercased full path, which Remove deletes by list text;
 				// the data holds the bare file name.
-				Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer\\DisallowRun").SetValue(openFileDialog.FileName.ToLower(), Path.GetFileName(openFileDialog.FileName), RegistryValueKind.String);
+				using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer\\DisallowRun"))
+				{
+					registryKey.SetValue(openFileDialog.FileName.ToLower(), Path.GetFileName(openFileDialog.FileName), RegistryValueKind.String);
+				}
 				AppBlockerList.Items.Add(openFileDialog.FileName.ToLower());
 				openFileDialog.FileName = string.Empty;
 			}
@@ -56,7 +62,10 @@ namespace App.Folders
 			{
 				// OpenSubKey returns null when nothing is blocked yet; the swallowed exception
 				// leaves the list empty.
-				AppBlockerList.Items.AddRange(Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\explorer\\DisallowRun").GetValueNames());
+				using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\explorer\\DisallowRun"))
+				{
+					AppBlockerList.Items.AddRange(registryKey.GetValueNames());
+				}
 			}
 			catch
 			{
@@ -78,7 +87,10 @@ namespace App.Folders
 			foreach (object checkedItem in AppBlockerList.CheckedItems)
 			{
 				// False ignores values already deleted.
-				Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer\\DisallowRun").DeleteValue(checkedItem.ToString(), false);
+				using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Policies\\Explorer\\DisallowRun"))
+				{
+					registryKey.DeleteValue(checkedItem.ToString(), false);
+				}
 			}
 			LoadBlockedApplications();
 		}

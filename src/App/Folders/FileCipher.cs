@@ -6,6 +6,7 @@ namespace App.Folders
     /// <summary>
     /// Encrypts a file with 256-bit AES. The key is derived from the key string with a random salt;
     /// fileOut starts with the salt, the IV and a check value of the derived key, then the cipher text.
+    /// An existing fileOut is never overwritten: the call throws IOException instead.
     /// </summary>
     internal sealed class FileCipher
     {
@@ -33,14 +34,22 @@ namespace App.Folders
             FileCipher.DeriveKey(key, salt, out aesKey, out check);
             using (RijndaelManaged rijndaelManaged = new RijndaelManaged { KeySize = 256, BlockSize = 128, Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7 })
             using (FileStream input = new FileStream(fileIn, FileMode.Open, FileAccess.Read))
-            using (FileStream output = new FileStream(fileOut, FileMode.Create, FileAccess.Write))
+            using (FileStream output = new FileStream(fileOut, FileMode.CreateNew, FileAccess.Write))
             {
-                output.Write(salt, 0, salt.Length);
-                output.Write(iv, 0, iv.Length);
-                output.Write(check, 0, check.Length);
-                using (CryptoStream cryptoStream = new CryptoStream(output, rijndaelManaged.CreateEncryptor(aesKey, iv), CryptoStreamMode.Write))
+                try
                 {
-                    input.CopyTo(cryptoStream);
+                    output.Write(salt, 0, salt.Length);
+                    output.Write(iv, 0, iv.Length);
+                    output.Write(check, 0, check.Length);
+                    using (CryptoStream cryptoStream = new CryptoStream(output, rijndaelManaged.CreateEncryptor(aesKey, iv), CryptoStreamMode.Write))
+                    {
+                        input.CopyTo(cryptoStream);
+                    }
+                }
+                catch
+                {
+                    FileCipher.DeletePartial(output, fileOut);
+                    throw;
                 }
             }
         }
@@ -67,9 +76,17 @@ namespace App.Folders
                 }
                 using (RijndaelManaged rijndaelManaged = new RijndaelManaged { KeySize = 256, BlockSize = 128, Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7 })
                 using (CryptoStream cryptoStream = new CryptoStream(input, rijndaelManaged.CreateDecryptor(aesKey, iv), CryptoStreamMode.Read))
-                using (FileStream output = new FileStream(fileOut, FileMode.Create, FileAccess.Write))
+                using (FileStream output = new FileStream(fileOut, FileMode.CreateNew, FileAccess.Write))
                 {
-                    cryptoStream.CopyTo(output);
+                    try
+                    {
+                        cryptoStream.CopyTo(output);
+                    }
+                    catch
+                    {
+                        FileCipher.DeletePartial(output, fileOut);
+                        throw;
+                    }
                 }
             }
         }
@@ -80,6 +97,21 @@ namespace App.Folders
             {
                 aesKey = rfc2898DeriveBytes.GetBytes(32);
                 check = rfc2898DeriveBytes.GetBytes(CheckSize);
+            }
+        }
+
+        /// <summary>
+        /// A write that failed part way leaves no partial fileOut behind.
+        /// </summary>
+        private static void DeletePartial(FileStream output, string fileOut)
+        {
+            try
+            {
+                output.Dispose();
+            }
+            finally
+            {
+                File.Delete(fileOut);
             }
         }
 

@@ -46,7 +46,7 @@ namespace App.Folders
                 CaltaLixServices caltaLixServices = new CaltaLixServices();
                 ProductDetails productDetails = caltaLixServices.UpdateCheck(1);
                 Program.RegKey.SetValue("LastUpdateCheck", DateTime.Today.Day.ToString(), RegistryValueKind.String);
-                if (Convert.ToInt32(productDetails.VersionID) > Convert.ToInt32(Application.ProductVersion.Replace(".", "")) && MessageBox.Show(string.Concat(new string[]
+                if (new Version(productDetails.VersionString) > new Version(Application.ProductVersion) && MessageBox.Show(string.Concat(new string[]
 				{
 					"New version of Secure Folder ",
 					productDetails.VersionString,
@@ -84,7 +84,7 @@ namespace App.Folders
             {
                 CaltaLixServices caltaLixServices = new CaltaLixServices();
                 ProductDetails productDetails = caltaLixServices.UpdateCheck(1);
-                if (Convert.ToInt32(productDetails.VersionID) > Convert.ToInt32(Application.ProductVersion.Replace(".", "")))
+                if (new Version(productDetails.VersionString) > new Version(Application.ProductVersion))
                 {
                     if (MessageBox.Show(string.Concat(new string[]
 					{
@@ -297,6 +297,8 @@ namespace App.Folders
 				}
 				catch
 				{
+					// The caller must not record the folder as encrypted while this file stays plain.
+					throw;
 				}
 			}
 		}
@@ -315,6 +317,8 @@ namespace App.Folders
 			}
 			catch
 			{
+				// The caller must not record the folder as decrypted while this file stays encrypted.
+				throw;
 			}
 		}
 
@@ -555,11 +559,12 @@ namespace App.Folders
 
 		internal static void LoadSettings()
 		{
-			Stream stream = File.OpenRead(Program.SettingsFile);
-			BinaryFormatter binaryFormatter = new BinaryFormatter();
-			binaryFormatter.Binder = new TypeNameBinder();
-			Program.ApplicationSettings = (ProgramSettings)binaryFormatter.Deserialize(stream);
-			stream.Close();
+			using (Stream stream = File.OpenRead(Program.SettingsFile))
+			{
+				BinaryFormatter binaryFormatter = new BinaryFormatter();
+				binaryFormatter.Binder = new TypeNameBinder();
+				Program.ApplicationSettings = (ProgramSettings)binaryFormatter.Deserialize(stream);
+			}
 		}
 
 		internal static void SaveFolderList()
@@ -573,11 +578,12 @@ namespace App.Folders
 
 		internal static void LoadFolderList()
 		{
-			Stream stream = File.OpenRead(Program.FolderListFile);
-			BinaryFormatter binaryFormatter = new BinaryFormatter();
-			binaryFormatter.Binder = new TypeNameBinder();
-			Program.FolderList = (System.Collections.Hashtable)binaryFormatter.Deserialize(stream);
-			stream.Close();
+			using (Stream stream = File.OpenRead(Program.FolderListFile))
+			{
+				BinaryFormatter binaryFormatter = new BinaryFormatter();
+				binaryFormatter.Binder = new TypeNameBinder();
+				Program.FolderList = (System.Collections.Hashtable)binaryFormatter.Deserialize(stream);
+			}
 		}
 	}
 }
