@@ -293,7 +293,16 @@ namespace App.Folders
 				{
 					File.SetAttributes(fileIn, FileAttributes.Normal);
 					FileCipher.smethod_3(key, fileIn, fileOut);
-					File.Delete(fileIn);
+					try
+					{
+						File.Delete(fileIn);
+					}
+					catch
+					{
+						// The plain file stays, so its encrypted copy goes and a later run writes it anew.
+						File.Delete(fileOut);
+						throw;
+					}
 				}
 				catch
 				{
@@ -313,7 +322,16 @@ namespace App.Folders
 					fileOut = fileOut.Substring(0, fileOut.Length - extension.Length) + "- Decrypted" + extension;
 				}
 				FileCipher.smethod_4(key, fileIn, fileOut);
-				File.Delete(fileIn);
+				try
+				{
+					File.Delete(fileIn);
+				}
+				catch
+				{
+					// The encrypted file stays, so its decrypted copy goes and a later run writes it anew.
+					File.Delete(fileOut);
+					throw;
+				}
 			}
 			catch
 			{
