@@ -106,10 +106,9 @@ namespace ns2
 			try
 			{
 				string[] directories = Directory.GetDirectories(DirectoryToUnlock);
-				for (int j = 0; j < directories.Length; j++)
+				foreach (string directory in directories)
 				{
-					string directoryToUnlock = directories[j];
-					UnlockRecursive(directoryToUnlock);
+					UnlockRecursive(directory);
 				}
 			}
 			catch
@@ -125,9 +124,8 @@ namespace ns2
 		{
 			UnlockRecursive(selectedFolderPath);
 			string[] files = Directory.GetFiles(selectedFolderPath, "*.xxx", SearchOption.AllDirectories);
-			for (int i = 0; i < files.Length; i++)
+			foreach (string path in files)
 			{
-				string path = files[i];
 				try
 				{
 					File.SetAttributes(path, FileAttributes.Normal);
@@ -136,16 +134,15 @@ namespace ns2
 				{
 				}
 			}
-			string[] files2 = Directory.GetFiles(selectedFolderPath, "*.ini", SearchOption.AllDirectories);
-			for (int j = 0; j < files2.Length; j++)
+			string[] iniFiles = Directory.GetFiles(selectedFolderPath, "*.ini", SearchOption.AllDirectories);
+			foreach (string path in iniFiles)
 			{
-				string text = files2[j];
 				// "*.ini" can also match longer extensions, so only an exact desktop.ini name is
 				// cleared and deleted.
-				if (string.Equals(Path.GetFileName(text), "desktop.ini", StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(Path.GetFileName(path), "desktop.ini", StringComparison.OrdinalIgnoreCase))
 				{
-					File.SetAttributes(text, FileAttributes.Normal);
-					File.Delete(text);
+					File.SetAttributes(path, FileAttributes.Normal);
+					File.Delete(path);
 				}
 			}
 		}
