@@ -152,8 +152,7 @@ namespace Launcher
 				}
 				else
 				{
-					string text2 = args[0].ToUpper().Trim();
-					switch (text2)
+					switch (args[0].ToUpper().Trim())
 					{
 						case "/UNINSTALL":
 							Application.Run(new ns2.SecureFolder(5));
@@ -210,9 +209,9 @@ namespace Launcher
 						case "/AUTO":
 						{
 							System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
-							foreach (string text3 in Program.FolderList.Keys)
+							foreach (string folder in Program.FolderList.Keys)
 							{
-								SecuredFolder securedFolder = (SecuredFolder)Program.FolderList[text3];
+								SecuredFolder securedFolder = (SecuredFolder)Program.FolderList[folder];
 								if (securedFolder.Mode == 0)
 								{
 									list.Add(securedFolder.FolderPath);
