@@ -161,7 +161,7 @@ namespace SecureFolder.Tests
 				File.WriteAllText(plain, "secret note");
 				FolderUtils.EncryptFile(plain, plain + ".xxx", "right key");
 				Assert.False(File.Exists(plain));
-				Assert.Throws<CryptographicException>(() => FileCipher.smethod_4("wrong key", plain + ".xxx", plain));
+				Assert.Throws<CryptographicException>(() => FileCipher.DecryptFile("wrong key", plain + ".xxx", plain));
 				Assert.Throws<CryptographicException>(() => FolderUtils.DecryptFile(plain + ".xxx", plain, "wrong key"));
 				Assert.True(File.Exists(plain + ".xxx"));
 				Assert.False(File.Exists(plain));

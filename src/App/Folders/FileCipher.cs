@@ -20,7 +20,7 @@ namespace App.Folders
         {
         }
 
-        internal static void smethod_3(string key, string fileIn, string fileOut)
+        internal static void EncryptFile(string key, string fileIn, string fileOut)
         {
             byte[] salt = new byte[SaltSize];
             byte[] iv = new byte[IvSize];
@@ -57,7 +57,7 @@ namespace App.Folders
         /// <summary>
         /// Throws CryptographicException for a wrong key before fileOut is created.
         /// </summary>
-        internal static void smethod_4(string key, string fileIn, string fileOut)
+        internal static void DecryptFile(string key, string fileIn, string fileOut)
         {
             using (FileStream input = new FileStream(fileIn, FileMode.Open, FileAccess.Read))
             {

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using ns0;
 using ns2;
 using Launcher;
 using SecureFolder;
@@ -28,12 +27,9 @@ namespace App.Folders
             SHA512Managed sha512Managed = new SHA512Managed();
             StringBuilder stringBuilder = new StringBuilder();
             byte[] array = sha512Managed.ComputeHash(Encoding.Default.GetBytes(password + "ebin"));
-            int num = 0;
-            int num2;
-            for (; num < array.Length; num = num2 + 1)
+            for (int i = 0; i < array.Length; i++)
             {
-                stringBuilder.Append(array[num].ToString("x2"));
-                num2 = num;
+                stringBuilder.Append(array[i].ToString("x2"));
             }
             sha512Managed.Clear();
             return stringBuilder.ToString();
@@ -127,24 +123,16 @@ namespace App.Folders
         private static void HideFiles(string Folder)
         {
             string[] files = Directory.GetFiles(Folder, "*.*", SearchOption.TopDirectoryOnly);
-            string[] array = files;
-            int num = 0;
-            while (true)
+            foreach (string path in files)
             {
-                if (num >= array.Length)
-                {
-                    break;
-                }
-                string text = array[num];
                 try
                 {
-                    File.SetAttributes(text, FileAttributes.Normal);
-                    File.SetAttributes(text, FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+                    File.SetAttributes(path, FileAttributes.Normal);
+                    File.SetAttributes(path, FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
                 }
                 catch
                 {
                 }
-                num++;
             }
         }
 
@@ -155,12 +143,9 @@ namespace App.Folders
                 File.SetAttributes(Folder, FileAttributes.Normal);
                 FolderUtils.HideFiles(Folder);
                 string[] directories = Directory.GetDirectories(Folder);
-                int i = 0;
-                while (i < directories.Length)
+                foreach (string directory in directories)
                 {
-                    string text = directories[i];
-                    FolderUtils.HideFolderTree(text);
-                    i++;
+                    FolderUtils.HideFolderTree(directory);
                 }
                 File.SetAttributes(Folder, FileAttributes.Hidden | FileAttributes.System);
             }
@@ -172,15 +157,8 @@ namespace App.Folders
         private static void ShowFiles(string Folder)
         {
             string[] files = Directory.GetFiles(Folder, "*.*", SearchOption.TopDirectoryOnly);
-            string[] array = files;
-            int num = 0;
-            while (true)
+            foreach (string path in files)
             {
-                if (num >= array.Length)
-                {
-                    break;
-                }
-                string path = array[num];
                 try
                 {
                     File.SetAttributes(path, FileAttributes.Normal);
@@ -188,7 +166,6 @@ namespace App.Folders
                 catch
                 {
                 }
-                num++;
             }
         }
 
@@ -199,17 +176,9 @@ namespace App.Folders
                 File.SetAttributes(Folder, FileAttributes.Normal);
                 FolderUtils.ShowFiles(Folder);
                 string[] directories = Directory.GetDirectories(Folder);
-                string[] array = directories;
-                int num = 0;
-                while (true)
+                foreach (string directory in directories)
                 {
-                    if (num >= array.Length)
-                    {
-                        break;
-                    }
-                    string start = array[num];
-                    FolderUtils.UnlockFolderTree(start);
-                    num++;
+                    FolderUtils.UnlockFolderTree(directory);
                 }
             }
             catch
@@ -219,14 +188,16 @@ namespace App.Folders
 
         private static void DenyAccessTree(string dir)
         {
-            try {
+            try
+            {
                 string[] directories = Directory.GetDirectories(dir);
-                for (int i = 0; i < directories.Length; i++) {
-                    var s = directories[i];
-                    FolderUtils.DenyAccessTree(s);
+                foreach (string directory in directories)
+                {
+                    FolderUtils.DenyAccessTree(directory);
                 }
             }
-            catch {
+            catch
+            {
             }
             try
             {
@@ -266,13 +237,16 @@ namespace App.Folders
         private static void AllowAccessTree(string dir)
         {
             FolderUtils.RemoveDenyRule(dir);
-            try {
+            try
+            {
                 string[] directories = Directory.GetDirectories(dir);
-                foreach (string text in directories) {
-                        FolderUtils.AllowAccessTree(text);
-               }
+                foreach (string directory in directories)
+                {
+                    FolderUtils.AllowAccessTree(directory);
+                }
             }
-            catch {
+            catch
+            {
             }
         }
 
@@ -289,24 +263,18 @@ namespace App.Folders
 		{
 			if (string.Compare(Path.GetFileName(fileIn), "desktop.ini", true) != 0 && string.Compare(Path.GetExtension(fileIn), ".xxx", true) != 0)
 			{
+				// An error goes to the caller, which must not record the folder as encrypted while
+				// this file stays plain.
+				File.SetAttributes(fileIn, FileAttributes.Normal);
+				FileCipher.EncryptFile(key, fileIn, fileOut);
 				try
 				{
-					File.SetAttributes(fileIn, FileAttributes.Normal);
-					FileCipher.smethod_3(key, fileIn, fileOut);
-					try
-					{
-						File.Delete(fileIn);
-					}
-					catch
-					{
-						// The plain file stays, so its encrypted copy goes and a later run writes it anew.
-						File.Delete(fileOut);
-						throw;
-					}
+					File.Delete(fileIn);
 				}
 				catch
 				{
-					// The caller must not record the folder as encrypted while this file stays plain.
+					// The plain file stays, so its encrypted copy goes and a later run writes it anew.
+					File.Delete(fileOut);
 					throw;
 				}
 			}
@@ -314,28 +282,22 @@ namespace App.Folders
 
 		internal static void DecryptFile(string fileIn, string fileOut, string key)
 		{
+			// An error goes to the caller, which must not record the folder as decrypted while this
+			// file stays encrypted.
+			if (File.Exists(fileOut))
+			{
+				string extension = Path.GetExtension(fileOut);
+				fileOut = fileOut.Substring(0, fileOut.Length - extension.Length) + "- Decrypted" + extension;
+			}
+			FileCipher.DecryptFile(key, fileIn, fileOut);
 			try
 			{
-				if (File.Exists(fileOut))
-				{
-					string extension = Path.GetExtension(fileOut);
-					fileOut = fileOut.Substring(0, fileOut.Length - extension.Length) + "- Decrypted" + extension;
-				}
-				FileCipher.smethod_4(key, fileIn, fileOut);
-				try
-				{
-					File.Delete(fileIn);
-				}
-				catch
-				{
-					// The encrypted file stays, so its decrypted copy goes and a later run writes it anew.
-					File.Delete(fileOut);
-					throw;
-				}
+				File.Delete(fileIn);
 			}
 			catch
 			{
-				// The caller must not record the folder as decrypted while this file stays encrypted.
+				// The encrypted file stays, so its decrypted copy goes and a later run writes it anew.
+				File.Delete(fileOut);
 				throw;
 			}
 		}
@@ -381,17 +343,17 @@ namespace App.Folders
 
 		internal static void SetFolderIcon(string folder, bool value)
 		{
-			string text = Path.Combine(folder, "Desktop.ini");
+			string iniPath = Path.Combine(folder, "Desktop.ini");
 			if (value)
 			{
 				try
 				{
-					if (File.Exists(text))
+					if (File.Exists(iniPath))
 					{
-						File.SetAttributes(text, FileAttributes.Normal);
-						File.Move(text, Path.Combine(folder, "Desktop.ini.bak"));
+						File.SetAttributes(iniPath, FileAttributes.Normal);
+						File.Move(iniPath, Path.Combine(folder, "Desktop.ini.bak"));
 					}
-					FileStream fileStream = new FileStream(text, FileMode.Create, FileAccess.Write);
+					FileStream fileStream = new FileStream(iniPath, FileMode.Create, FileAccess.Write);
 					StreamWriter streamWriter = new StreamWriter(fileStream);
 					streamWriter.WriteLine(";CaltaLix - Secure Folder");
 					streamWriter.WriteLine("[.ShellClassInfo]");
@@ -424,7 +386,7 @@ namespace App.Folders
 					streamWriter.WriteLine("IconIndex=0");
 					streamWriter.Close();
 					fileStream.Close();
-					File.SetAttributes(text, FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+					File.SetAttributes(iniPath, FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
 					File.SetAttributes(folder, FileAttributes.System);
 					return;
 				}
@@ -435,10 +397,10 @@ namespace App.Folders
 			}
 			try
 			{
-				if (File.Exists(text))
+				if (File.Exists(iniPath))
 				{
-					File.SetAttributes(text, FileAttributes.Normal);
-					File.Delete(text);
+					File.SetAttributes(iniPath, FileAttributes.Normal);
+					File.Delete(iniPath);
 					File.SetAttributes(folder, FileAttributes.Normal);
 					File.Move(Path.Combine(folder, "Desktop.ini.bak"), Path.Combine(folder, "Desktop.ini"));
 					File.SetAttributes(Path.Combine(folder, "Desktop.ini"), FileAttributes.Hidden | FileAttributes.System);
@@ -464,17 +426,17 @@ namespace App.Folders
 					}
 					else
 					{
-						string text = Path.Combine(Environment.SystemDirectory, "wmploc.dll");
+						string iconLibrary = Path.Combine(Environment.SystemDirectory, "wmploc.dll");
 						if (Environment.OSVersion.Version.Major == 5)
 						{
-							Registry.ClassesRoot.CreateSubKey("XXXfile\\DefaultIcon").SetValue("", text + ",75", RegistryValueKind.String);
+							Registry.ClassesRoot.CreateSubKey("XXXfile\\DefaultIcon").SetValue("", iconLibrary + ",75", RegistryValueKind.String);
 						}
 						if (Environment.OSVersion.Version.Major == 6)
 						{
-							Registry.ClassesRoot.CreateSubKey("XXXfile\\DefaultIcon").SetValue("", text + ",78", RegistryValueKind.String);
+							Registry.ClassesRoot.CreateSubKey("XXXfile\\DefaultIcon").SetValue("", iconLibrary + ",78", RegistryValueKind.String);
 							if (Environment.OSVersion.Version.Minor >= 2)
 							{
-								Registry.ClassesRoot.CreateSubKey("XXXfile\\DefaultIcon").SetValue("", text + ",67", RegistryValueKind.String);
+								Registry.ClassesRoot.CreateSubKey("XXXfile\\DefaultIcon").SetValue("", iconLibrary + ",67", RegistryValueKind.String);
 							}
 						}
 					}
