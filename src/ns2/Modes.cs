@@ -8,7 +8,7 @@ namespace ns2
 {
 	/// <summary>
 	/// Dialog that picks lock, hide and encrypt flags plus an icon colour, returning the choice
-	/// through SecureFolder.int_3 and FolderColor.
+	/// through SecureFolder.SelectedMode and FolderColor.
 	/// </summary>
 	internal sealed class Modes : Form
 	{
@@ -64,14 +64,14 @@ namespace ns2
 		private void btnCancel_Click(object sender, EventArgs e)
 		{
 			// Cancel reports 0, meaning no mode chosen.
-			SecureFolder.int_3 = 0;
+			SecureFolder.SelectedMode = 0;
 			Close();
 		}
 
 		private void btnSecure_Click(object sender, EventArgs e)
 		{
 			// The mask is saved as the last mode before closing, so the next dialog opens with it.
-			Program.ApplicationSettings.LastSelectedMode = SecureFolder.int_3 = GetSelectedMode();
+			Program.ApplicationSettings.LastSelectedMode = SecureFolder.SelectedMode = GetSelectedMode();
 			FolderUtils.SaveSettings();
 			FolderColor = trackBar1.Value;
 			Close();

@@ -22,7 +22,7 @@ namespace ns2
 			this.powerSwitchToolStripMenuItem = new ToolStripMenuItem();
 			this.shortcutKeysToolStripMenuItem = new ToolStripMenuItem();
 			this.batchItToolStripMenuItem = new ToolStripMenuItem();
-			this.toolStripMenuItem3 = new ToolStripMenuItem();
+			this.writeProtectToolStripMenuItem = new ToolStripMenuItem();
 			this.duplicateFinderToolStripMenuItem = new ToolStripMenuItem();
 			this.optionsToolStripMenuItem = new ToolStripMenuItem();
 			this.topMostToolStripMenuItem = new ToolStripMenuItem();
@@ -130,7 +130,7 @@ namespace ns2
 			this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
 			this.exitToolStripMenuItem.Text = "E&xit";
 			this.exitToolStripMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
-			this.toolsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.TSSComputeHash, this.powerSwitchToolStripMenuItem, this.shortcutKeysToolStripMenuItem, this.batchItToolStripMenuItem, this.toolStripMenuItem3, this.duplicateFinderToolStripMenuItem });
+			this.toolsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.TSSComputeHash, this.powerSwitchToolStripMenuItem, this.shortcutKeysToolStripMenuItem, this.batchItToolStripMenuItem, this.writeProtectToolStripMenuItem, this.duplicateFinderToolStripMenuItem });
 			this.toolsToolStripMenuItem.Name = "toolsToolStripMenuItem";
 			this.toolsToolStripMenuItem.Text = "&Tools";
 			this.TSSComputeHash.Name = "TSSComputeHash";
@@ -145,9 +145,9 @@ namespace ns2
 			this.batchItToolStripMenuItem.Name = "batchItToolStripMenuItem";
 			this.batchItToolStripMenuItem.Text = "&Batch IT";
 			this.batchItToolStripMenuItem.Click += new EventHandler(this.batchItToolStripMenuItem_Click);
-			this.toolStripMenuItem3.Name = "toolStripMenuItem3";
-			this.toolStripMenuItem3.Text = "&Write Protect";
-			this.toolStripMenuItem3.Click += new EventHandler(this.toolStripMenuItem3_Click);
+			this.writeProtectToolStripMenuItem.Name = "writeProtectToolStripMenuItem";
+			this.writeProtectToolStripMenuItem.Text = "&Write Protect";
+			this.writeProtectToolStripMenuItem.Click += new EventHandler(this.writeProtectToolStripMenuItem_Click);
 			this.duplicateFinderToolStripMenuItem.Name = "duplicateFinderToolStripMenuItem";
 			this.duplicateFinderToolStripMenuItem.Text = "&Duplicate Finder";
 			this.duplicateFinderToolStripMenuItem.Click += new EventHandler(this.duplicateFinderToolStripMenuItem_Click);
@@ -355,7 +355,7 @@ namespace ns2
 			this.elapsedTimer.Interval = 1000;
 			this.elapsedTimer.Tick += new EventHandler(this.elapsedTimer_Tick);
 			this.decryptWorker.DoWork += new DoWorkEventHandler(this.decryptWorker_DoWork);
-			this.decryptWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker_10_RunWorkerCompleted);
+			this.decryptWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.decryptWorker_RunWorkerCompleted);
 			this.decryptWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.decryptWorker_JobCompleted);
 			this.folderBrowserDialog.Description = "Select a folder to secure...";
 			this.folderBrowserDialog.ShowNewFolderButton = false;
@@ -448,7 +448,7 @@ namespace ns2
 		private ToolStripMenuItem powerSwitchToolStripMenuItem;
 		private ToolStripMenuItem shortcutKeysToolStripMenuItem;
 		private ToolStripMenuItem batchItToolStripMenuItem;
-		private ToolStripMenuItem toolStripMenuItem3;
+		private ToolStripMenuItem writeProtectToolStripMenuItem;
 		private ToolStripMenuItem duplicateFinderToolStripMenuItem;
 		private ToolStripMenuItem optionsToolStripMenuItem;
 		private ToolStripMenuItem topMostToolStripMenuItem;

@@ -21,7 +21,7 @@ namespace ns2
 		/// <summary>
 		/// The mode mask chosen in the Modes dialog (lock 1, hide 2, encrypt 4); 0 after Cancel.
 		/// </summary>
-		internal static int int_3;
+		internal static int SelectedMode;
 
 		private readonly int mode;
 
@@ -132,7 +132,7 @@ namespace ns2
 			this.menuStrip1.Enabled = true;
 			this.AcceptButton = null;
 			this.LoadFolderList();
-			this.method_5();
+			this.UpdateFolderButtons();
 			this.reloadTimer.Start();
 		}
 
@@ -148,7 +148,7 @@ namespace ns2
 			if (this.mode == 3)
 			{
 				new Modes(SecureFolder.IsNtfs(folder)).ShowDialog();
-				if (SecureFolder.int_3 == 0)
+				if (SecureFolder.SelectedMode == 0)
 				{
 					this.Close();
 					return;
@@ -157,7 +157,7 @@ namespace ns2
 				{
 					Program.FolderList.Add(folder, new SecuredFolder(folder));
 				}
-				this.pendingQueue.Enqueue(new FolderSettings { Folder = folder, AddMode = SecureFolder.int_3 });
+				this.pendingQueue.Enqueue(new FolderSettings { Folder = folder, AddMode = SecureFolder.SelectedMode });
 				this.StartJob("Securing Folder...");
 			}
 			else
@@ -206,7 +206,7 @@ namespace ns2
 			this.FolderListView.EndUpdate();
 			if (!this.pnlTools.Visible)
 			{
-				this.method_5();
+				this.UpdateFolderButtons();
 			}
 		}
 
@@ -235,7 +235,7 @@ namespace ns2
 		/// <summary>
 		/// Remove, Secure and Insecure need a checked folder; Secure is off after the trial expired.
 		/// </summary>
-		private void method_5()
+		private void UpdateFolderButtons()
 		{
 			bool anyChecked = this.FolderListView.CheckedItems.Count > 0;
 			this.btnRemove.Enabled = anyChecked;
@@ -247,7 +247,7 @@ namespace ns2
 		{
 			if (!this.pnlTools.Visible)
 			{
-				this.method_5();
+				this.UpdateFolderButtons();
 			}
 		}
 
@@ -329,13 +329,13 @@ namespace ns2
 			this.TopMost = false;
 			new Modes(SecureFolder.IsNtfs(this.FolderListView.CheckedItems[0].Text)).ShowDialog();
 			this.TopMost = topMost;
-			if (SecureFolder.int_3 == 0)
+			if (SecureFolder.SelectedMode == 0)
 			{
 				return;
 			}
 			foreach (ListViewItem item in this.FolderListView.CheckedItems)
 			{
-				this.pendingQueue.Enqueue(new FolderSettings { Folder = item.Text, AddMode = SecureFolder.int_3 });
+				this.pendingQueue.Enqueue(new FolderSettings { Folder = item.Text, AddMode = SecureFolder.SelectedMode });
 			}
 			this.StartJob("Securing Folders...");
 		}
@@ -505,7 +505,7 @@ namespace ns2
 		}
 
 		/// <summary>
-		/// Runs after backgroundWorker_10_RunWorkerCompleted has restored the window.
+		/// Runs after decryptWorker_RunWorkerCompleted has restored the window.
 		/// </summary>
 		private void decryptWorker_JobCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{

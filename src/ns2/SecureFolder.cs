@@ -13,44 +13,32 @@ namespace ns2 {
         /// here; it undoes what TSSUninstall_Click switched off, except that btnStop is left
         /// hidden.
         /// </summary>
-        private void backgroundWorker_10_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
+        private void decryptWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
             // Stops the work timer started alongside the job so it no longer fires against a
             // finished job.
             this.workTimer.Stop();
-            Button button1 = this.btnAdd;
-            ToolStripStatusLabel tsStatusLabel1 = this.SSProgress;
-            MenuStrip menuStrip1 = this.menuStrip1;
-            System.Windows.Forms.ListView listView1 = this.FolderListView;
-            ToolStripMenuItem toolStripMenuItem1 = this.TSAdd;
-            Button button2 = this.btnTools;
-            Button button3 = this.btnRemove;
-            Button button4 = this.btnSecure;
             this.btnInsecure.Enabled = true;
-            button4.Enabled = true;
-            button3.Enabled = true;
-            button2.Enabled = true;
-            toolStripMenuItem1.Enabled = true;
-            listView1.Visible = true;
-            menuStrip1.Enabled = true;
-            tsStatusLabel1.Visible = true;
-            button1.Enabled = true;
+            this.btnSecure.Enabled = true;
+            this.btnRemove.Enabled = true;
+            this.btnTools.Enabled = true;
+            this.TSAdd.Enabled = true;
+            this.FolderListView.Visible = true;
+            this.menuStrip1.Enabled = true;
+            this.SSProgress.Visible = true;
+            this.btnAdd.Enabled = true;
             // A green check on the status label marks the job as done, the error mark a job that
             // ended with an exception; the label itself is shown again just above.
-            this.SSProgress.Image = (Image)(e.Error == null ? Resources2.ImageResources.CheckGreen : Resources2.ImageResources.PassError);
+            this.SSProgress.Image = e.Error == null ? Resources2.ImageResources.CheckGreen : Resources2.ImageResources.PassError;
             this.pnlProcessing.Visible = false;
-            // Runs after the blanket re-enable, so method_5 has the final say on control state.
-            this.method_5();
+            // Runs after the blanket re-enable, so UpdateFolderButtons has the final say on control state.
+            this.UpdateFolderButtons();
             // The reload timer restarts only now, after the job has finished.
             this.reloadTimer.Start();
-            SecureFolder secureFolder = this;
-            ProgressBar progressBar1 = this.progressBar1;
             // The progress counter, the bar and the elapsed seconds are all reset to 0, so the
             // next job starts from an empty bar and a zero timer.
             this.progressValue = 0;
-            int num1 = 0;
-            progressBar1.Value = num1;
-            int num2 = num1;
-            secureFolder.elapsedSeconds = num2;
+            this.progressBar1.Value = 0;
+            this.elapsedSeconds = 0;
             // Stopping the elapsed timer after the reset keeps it from adding a tick to the
             // cleared count.
             this.elapsedTimer.Stop();
@@ -69,10 +57,8 @@ namespace ns2 {
         /// </summary>
         private void LaunchPowerSwitch(object sender, EventArgs e) {
             try {
-                string str = Path.Combine(Application.StartupPath, "PowerSwitch.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "PowerSwitch.exe"));
             } catch {
-                return;
             }
         }
 
@@ -102,17 +88,15 @@ namespace ns2 {
 
         private void powerSwitchToolStripMenuItem_Click(object sender, EventArgs e) {
             try {
-                string str = Path.Combine(Application.StartupPath, "PowerSwitch.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "PowerSwitch.exe"));
             } catch {
-                return;
             }
         }
         /// <summary>
         /// TopMost is cleared while the modal dialog is open so the dialog is not hidden behind
         /// this window, then put back to its earlier value.
         /// </summary>
-        private void toolStripMenuItem3_Click(object sender, EventArgs e) {
+        private void writeProtectToolStripMenuItem_Click(object sender, EventArgs e) {
             bool topMost = this.TopMost;
             this.TopMost = false;
             new ns4.WriteProtect().ShowDialog();
@@ -134,42 +118,33 @@ namespace ns2 {
         private void TSSUninstall_Click(object sender, EventArgs e) {
             if (MessageBox.Show("Are you sure to uninstall Secure Folder?", Launcher.Program.ApplicationVersion, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                 return;
-            Button button1 = this.btnAdd;
-            MenuStrip menuStrip1 = this.menuStrip1;
-            System.Windows.Forms.ListView listView1 = this.FolderListView;
-            ToolStripMenuItem toolStripMenuItem1 = this.TSAdd;
-            Button button2 = this.btnTools;
-            Button button3 = this.btnRemove;
-            Button button4 = this.btnSecure;
-            Button button5 = this.btnInsecure;
             // Every control that could start or change a job is disabled and the folder list
             // hidden, so the list cannot change while the worker decrypts.
             this.btnStop.Visible = false;
-            button5.Enabled = false;
-            button4.Enabled = false;
-            button3.Enabled = false;
-            button2.Enabled = false;
-            toolStripMenuItem1.Enabled = false;
-            listView1.Visible = false;
-            menuStrip1.Enabled = false;
-            button1.Enabled = false;
-            Panel panel1 = this.pnlProcessing;
+            this.btnInsecure.Enabled = false;
+            this.btnSecure.Enabled = false;
+            this.btnRemove.Enabled = false;
+            this.btnTools.Enabled = false;
+            this.TSAdd.Enabled = false;
+            this.FolderListView.Visible = false;
+            this.menuStrip1.Enabled = false;
+            this.btnAdd.Enabled = false;
             // isDecrypting is set before the worker starts, so it already holds when the worker's
             // handlers run.
             this.isDecrypting = true;
-            panel1.Visible = true;
+            this.pnlProcessing.Visible = true;
             this.pnlProcessing.Dock = DockStyle.Fill;
             this.lblProgressText.Text = "Decrypting Files...";
             this.workTimer.Start();
             // The folder paths are copied into a new list on the UI thread, since the worker must
             // not read the ListView itself; an empty list still starts the worker.
-            List<string> list1 = new List<string>();
-            foreach (System.Windows.Forms.ListViewItem listViewItem1 in FolderListView.Items) {
-				list1.Add(listViewItem1.Text);
-			}
+            List<string> folders = new List<string>();
+            foreach (ListViewItem item in this.FolderListView.Items) {
+                folders.Add(item.Text);
+            }
             // RunWorkerAsync throws InvalidOperationException if decryptWorker is still busy with
             // an earlier run.
-            this.decryptWorker.RunWorkerAsync(list1);
+            this.decryptWorker.RunWorkerAsync(folders);
             // The timer display starts at 1 second rather than 0, and the timer is started after
             // the worker.
             this.elapsedSeconds = 1;
@@ -185,29 +160,23 @@ namespace ns2 {
         private void shortcutKeysToolStripMenuItem_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "ShortcutKeys.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "ShortcutKeys.exe"));
             } catch {
-                return;
             }
         }
 
         private void shortcutKeysToolStripMenuItem1_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "ShortcutKeys.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "ShortcutKeys.exe"));
             } catch {
-                return;
             }
         }
 
         private void powerSwitchToolStripMenuItem1_Click(object sender, EventArgs e) {
             try {
-                string str = Path.Combine(Application.StartupPath, "PowerSwitch.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "PowerSwitch.exe"));
             } catch {
-                return;
             }
         }
         private void batchITToolStripMenuItem1_Click(object sender, EventArgs e) {
@@ -262,8 +231,7 @@ namespace ns2 {
         private void btnScreenCapture_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "ScreenCapture.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "ScreenCapture.exe"));
             } catch {
             }
             this.btnAdd.Select();
@@ -272,8 +240,7 @@ namespace ns2 {
         private void btnStartupManager_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "StartUpManager.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "StartUpManager.exe"));
             } catch {
             }
             this.btnAdd.Select();
@@ -282,8 +249,7 @@ namespace ns2 {
         private void btnDuplicateFinder_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "DuplicateFinder.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "DuplicateFinder.exe"));
             } catch {
             }
             this.btnAdd.Select();
@@ -291,8 +257,7 @@ namespace ns2 {
         private void duplicateFinderToolStripMenuItem_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "DuplicateFinder.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "DuplicateFinder.exe"));
             } catch {
             }
             this.btnAdd.Select();
@@ -320,8 +285,7 @@ namespace ns2 {
         private void btnPowerSwitch_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "PowerSwitch.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "PowerSwitch.exe"));
             } catch {
             }
             this.btnAdd.Select();
@@ -330,8 +294,7 @@ namespace ns2 {
         private void btnShortcutKeys_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "ShortcutKeys.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "ShortcutKeys.exe"));
             } catch {
             }
             this.btnAdd.Select();
@@ -343,24 +306,21 @@ namespace ns2 {
 
         /// <summary>
         /// While the tools panel is showing, Remove, Secure and Insecure are disabled; hiding the
-        /// panel hands control state back to method_5.
+        /// panel hands control state back to UpdateFolderButtons.
         /// </summary>
         private void pnlTools_VisibleChanged(object sender, EventArgs e) {
             if (this.pnlTools.Visible) {
-                Button button1 = this.btnRemove;
-                Button button2 = this.btnSecure;
                 this.btnInsecure.Enabled = false;
-                button2.Enabled = false;
-                button1.Enabled = false;
+                this.btnSecure.Enabled = false;
+                this.btnRemove.Enabled = false;
             } else
-                this.method_5();
+                this.UpdateFolderButtons();
         }
 
         private void btnComputeHash_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "ComputeHash.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "ComputeHash.exe"));
             } catch {
             }
             this.btnAdd.Select();
@@ -374,18 +334,15 @@ namespace ns2 {
         private void TSSComputeHash_Click(object sender, EventArgs e) {
             this.TopMost = false;
             try {
-                string str = Path.Combine(Application.StartupPath, "ComputeHash.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "ComputeHash.exe"));
             } catch {
             }
             this.btnAdd.Select();
         }
         private void ctxComputeHash_Click(object sender, EventArgs e) {
             try {
-                string str = Path.Combine(Application.StartupPath, "ComputeHash.exe");
-                Process.Start(str);
+                Process.Start(Path.Combine(Application.StartupPath, "ComputeHash.exe"));
             } catch {
-                return;
             }
         }
 

@@ -139,7 +139,7 @@ namespace SecureFolder.Tests
 				{
 					{ "btnApplicationBlocker", "AppBlocker" }, { "btnBatchIT", "Batch_IT" }, { "btnDriveManager", "DriveManager" },
 					{ "btnPrivacySweep", "PrivacySweep" }, { "btnWebsiteBlocker", "WebBlocker" }, { "btnWriteProtectUSB", "WriteProtect" },
-					{ "batchItToolStripMenuItem", "Batch_IT" }, { "toolStripMenuItem3", "WriteProtect" }, { "recoverFolderToolStripMenuItem", "Recovery" },
+					{ "batchItToolStripMenuItem", "Batch_IT" }, { "writeProtectToolStripMenuItem", "WriteProtect" }, { "recoverFolderToolStripMenuItem", "Recovery" },
 					{ "registerToolStripMenuItem", "Register" }, { "batchITToolStripMenuItem1", "Batch_IT" }, { "writeToolStripMenuItem", "WriteProtect" }
 				};
 				for (int i = 0; i < opens.GetLength(0); i++)
