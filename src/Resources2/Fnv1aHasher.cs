@@ -6,18 +6,18 @@ namespace Resources2
     {
         internal static uint ComputeHash(string s)
         {
-            uint num = default(uint);
+            uint hash = 0;
             // Null returns 0.
             if (s != null)
             {
-                num = 2166136261u;
+                hash = 2166136261u;
                 for (int i = 0; i < s.Length; i++)
                 {
                     // Hashes whole UTF-16 chars, not bytes; the multiplication wraps modulo 2^32.
-                    num = ((uint)s[i] ^ num) * 16777619;
+                    hash = ((uint)s[i] ^ hash) * 16777619;
                 }
             }
-            return num;
+            return hash;
         }
     }
 }

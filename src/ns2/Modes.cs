@@ -33,11 +33,11 @@ namespace ns2
 		/// </summary>
 		private int GetSelectedMode()
 		{
-			int num = 0;
-			if (chkLock.Checked) num++;
-			if (chkHide.Checked) num += 2;
-			if (chkEncrypt.Checked) num += 4;
-			return num;
+			int mode = 0;
+			if (chkLock.Checked) mode++;
+			if (chkHide.Checked) mode += 2;
+			if (chkEncrypt.Checked) mode += 4;
+			return mode;
 		}
 
 		private void Modes_Load(object sender, EventArgs e)

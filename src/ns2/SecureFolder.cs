@@ -109,7 +109,7 @@ namespace ns2 {
             this.TopMost = topMost;
         }
         private void productsToolStripMenuItem_Click(object sender, EventArgs e) {
-			Process.Start("http://www.vendor.example/products.aspx");
+            Process.Start("http://www.vendor.example/products.aspx");
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace ns2 {
         }
 
         private void helpToolStripMenuItem_Click(object sender, EventArgs e) {
-			Process.Start("http://www.vendor.example/securefolder-help.aspx");
+            Process.Start("http://www.vendor.example/securefolder-help.aspx");
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace ns2 {
         /// Opens the order page in the default browser; Process.Start errors are not caught here.
         /// </summary>
         private void StatusDaysLeft_Click(object sender, EventArgs e) {
-			Process.Start(Launcher.Program.OrderURL);
+            Process.Start(Launcher.Program.OrderURL);
         }
         private void TSSComputeHash_Click(object sender, EventArgs e) {
             this.TopMost = false;

@@ -8,10 +8,8 @@ namespace App.Folders
     {
         public override Type BindToType(string assemblyName, string typeName)
         {
-            Type result = null;
             string fullName = Assembly.GetExecutingAssembly().FullName;
-            result = Type.GetType(string.Format("{0}, {1}", typeName, fullName));
-            return result;
+            return Type.GetType(string.Format("{0}, {1}", typeName, fullName));
         }
     }
 }
