@@ -30,7 +30,8 @@ namespace ns2 {
             // ended with an exception; the label itself is shown again just above.
             this.SSProgress.Image = e.Error == null ? Resources2.ImageResources.CheckGreen : Resources2.ImageResources.PassError;
             this.pnlProcessing.Visible = false;
-            // Runs after the blanket re-enable, so UpdateFolderButtons has the final say on control state.
+            // Runs after the blanket re-enable, so UpdateFolderButtons has the final say on control
+            // state.
             this.UpdateFolderButtons();
             // The reload timer restarts only now, after the job has finished.
             this.reloadTimer.Start();
