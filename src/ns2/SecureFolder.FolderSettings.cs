@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 namespace ns2
 {
@@ -11,40 +9,15 @@ namespace ns2
 		/// </summary>
 		private struct FolderSettings
 		{
-			[field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public string Folder
-			{
-				get;
-				set;
-			}
+			public string Folder { get; set; }
 
-			[field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public int RemoveMode
-			{
-				get;
-				set;
-			}
+			public int RemoveMode { get; set; }
 
-			[field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public int AddMode
-			{
-				get;
-				set;
-			}
+			public int AddMode { get; set; }
 
-			[field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public bool CleanEntry
-			{
-				get;
-				set;
-			}
+			public bool CleanEntry { get; set; }
 
-			[field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public bool OpenFolder
-			{
-				get;
-				set;
-			}
+			public bool OpenFolder { get; set; }
 		}
 	}
 }
